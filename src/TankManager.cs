@@ -884,7 +884,7 @@ public class TankManager : Game
     cameraManager.followTarget = tank;
     cameraManager.followDistance = 1f;
     cameraManager.followHeight = 0.3f;
-    cameraManager.followCameraMode = CameraManager.CameraModes.Orbit;
+    cameraManager.followCameraMode = CameraManager.CameraMode.ORBIT;
     gameIsActive = true;
     StartCoroutine(UpdateTime());
     
