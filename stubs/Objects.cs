@@ -211,6 +211,19 @@ namespace UnityEngine
 			return (T)this.GetComponent(typeof(T));
 		}
 
+		public T[] GetComponents<T>() where T : Component
+		{
+			List<T> found = new List<T>();
+			foreach (Component component in this.components)
+			{
+				if (component is T && !component.destroyed)
+				{
+					found.Add((T)component);
+				}
+			}
+			return found.ToArray();
+		}
+
 		public T GetComponentInChildren<T>() where T : Component
 		{
 			T[] found = this.GetComponentsInChildren<T>(false);

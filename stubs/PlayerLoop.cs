@@ -16,6 +16,7 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float fixedTime;
 		public static float realtimeSinceStartup;
+		public static int frameCount;
 	}
 
 	public class YieldInstruction
@@ -42,6 +43,7 @@ namespace UnityEngine
 		private readonly IEnumerator routine;
 		internal bool done;
 		internal float resumeTime;
+		internal int yieldFrame;
 		internal bool waitsForFixedUpdate;
 		internal Coroutine waitsFor;
 
@@ -57,14 +59,24 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			return fixedStep || ((this.waitsFor == null || this.waitsFor.done) && Time.time >= this.resumeTime);
+			return fixedStep || ((this.waitsFor == null || this.waitsFor.done) && Time.time >= this.resumeTime && Time.frameCount > this.yieldFrame);
 		}
 
 		internal void Step()
 		{
 			this.waitsForFixedUpdate = false;
 			this.waitsFor = null;
-			if (!this.routine.MoveNext())
+			bool more;
+			try
+			{
+				more = this.routine.MoveNext();
+			}
+			catch (Exception exception)
+			{
+				PlayerLoop.LogException(exception);
+				more = false;
+			}
+			if (!more)
 			{
 				this.done = true;
 				this.owner.coroutines.Remove(this);
@@ -72,6 +84,7 @@ namespace UnityEngine
 			}
 			object current = this.routine.Current;
 			this.resumeTime = Time.time;
+			this.yieldFrame = Time.frameCount;
 			if (current is WaitForSeconds)
 			{
 				this.resumeTime = Time.time + ((WaitForSeconds)current).seconds;
@@ -99,6 +112,12 @@ namespace UnityEngine
 		private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		private static float fixedAccumulator;
 
+		/// <summary>Every object of the scene, active or not, prefabs included.</summary>
+		public static GameObject[] AllObjects()
+		{
+			return objects.ToArray();
+		}
+
 		/// <summary>
 		/// Forgets every object and resets time, input and the cloud store, so that a new scene
 		/// starts afresh.
@@ -109,6 +128,7 @@ namespace UnityEngine
 			pendingDestroys.Clear();
 			Time.time = Time.fixedTime = Time.realtimeSinceStartup = fixedAccumulator = 0f;
 			Time.deltaTime = 0f;
+			Time.frameCount = 0;
 			Time.timeScale = 1f;
 			Input.Reset();
 			Screen.sleepTimeout = SleepTimeout.SystemSetting;
@@ -252,12 +272,27 @@ namespace UnityEngine
 				return false;
 			}
 			object[] arguments = method.GetParameters().Length == 0 ? null : new object[] { value };
-			object result = method.Invoke(behaviour, arguments);
+			object result;
+			try
+			{
+				result = method.Invoke(behaviour, arguments);
+			}
+			catch (TargetInvocationException exception)
+			{
+				LogException(exception.InnerException);
+				return true;
+			}
 			if (result is IEnumerator)
 			{
 				behaviour.StartCoroutine((IEnumerator)result);
 			}
 			return true;
+		}
+
+		/// <summary>As the engine does, a script's exception is printed and the loop goes on.</summary>
+		internal static void LogException(Exception exception)
+		{
+			Console.WriteLine("[exception] " + exception.GetType().Name + ": " + exception.Message + " " + exception.StackTrace.Split('\n')[0].Trim());
 		}
 
 		private static MethodInfo Find(Type type, string methodName)
@@ -345,6 +380,7 @@ namespace UnityEngine
 		public static void Frame(float realDeltaTime)
 		{
 			Input.BeginFrame();
+			Time.frameCount++;
 			float scaled = realDeltaTime * Time.timeScale;
 			Time.realtimeSinceStartup += realDeltaTime;
 			foreach (MonoBehaviour behaviour in Running())

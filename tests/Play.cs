@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh scene from the host, with a cloud file of its own and what it prints captured. A script
+/// exception printed by the player loop fails the test.
+/// </summary>
+public sealed class Play : IDisposable
+{
+	public readonly Host host;
+	private readonly StringWriter output = new StringWriter();
+	private readonly TextWriter console = Console.Out;
+	private readonly string cloudFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".jcloud");
+
+	public Play()
+	{
+		Environment.SetEnvironmentVariable("JCLOUDDATA_FILE", this.cloudFile);
+		Console.SetOut(this.output);
+		this.host = new Host();
+		this.host.Wait(0.1f);
+	}
+
+	public Scene scene
+	{
+		get { return this.host.scene; }
+	}
+
+	public string Output
+	{
+		get { return this.output.ToString(); }
+	}
+
+	public void Run(params string[] lines)
+	{
+		foreach (string line in lines)
+		{
+			this.host.Run(line);
+		}
+	}
+
+	/// <summary>How many printed lines are exactly this one.</summary>
+	public int Count(string line)
+	{
+		return Array.FindAll(this.Output.Split('\n'), printed => printed.TrimEnd('\r') == line).Length;
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(this.console);
+		File.Delete(this.cloudFile);
+		Assert.DoesNotContain("[exception]", this.Output);
+	}
+}
