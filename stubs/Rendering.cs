@@ -2,6 +2,7 @@
 // textures, render textures, GL and Graphics keep what they are given and draw nothing. A
 // camera's screen and viewport maths are real perspective maths. GL's vertices and Blit's copies
 // are kept as the target texture's content, so that what was painted can be read back.
+// A renderer prints the materials that an active object shows when they change.
 using System.Collections.Generic;
 using System.IO;
 
@@ -209,20 +210,23 @@ namespace UnityEngine
 		public Material sharedMaterial
 		{
 			get { return this.materials.Length == 0 ? null : this.materials[0]; }
-			set
-			{
-				this.instanced = false;
-				this.materials = new Material[] { value };
-			}
+			set { this.sharedMaterials = new Material[] { value }; }
 		}
 
+		/// <summary>Prints the materials that an active object is seen with when they change.</summary>
 		public Material[] sharedMaterials
 		{
 			get { return (Material[])this.materials.Clone(); }
 			set
 			{
+				string before = string.Join<Material>(" + ", this.materials);
 				this.instanced = false;
 				this.materials = (Material[])value.Clone();
+				string after = string.Join<Material>(" + ", this.materials);
+				if (before != after && this.gameObject.activeInHierarchy && !PlayerLoop.loading)
+				{
+					System.Console.WriteLine("[material] " + this.name + ": " + after);
+				}
 			}
 		}
 

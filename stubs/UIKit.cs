@@ -1,5 +1,6 @@
 // Stand-in for the 3D UI kit (SpriteText, UIButton, UIButton3D, UIButtonRadio3D, UIPanel): texts
-// and panels that print what the player would see; the host's taps play the buttons' part.
+// and panels that print what the player would see (a text when it changes, a panel when it comes
+// in or goes out); the host's taps play the buttons' part.
 using System;
 
 namespace UnityEngine
@@ -54,13 +55,19 @@ namespace UnityEngine
 	{
 		public void BringIn()
 		{
+			if (!this.gameObject.activeSelf)
+			{
+				Console.WriteLine("[panel] " + this.name + " in");
+			}
 			this.gameObject.SetActive(true);
-			Console.WriteLine("[panel] " + this.name + " in");
 		}
 
 		public void Dismiss()
 		{
-			Console.WriteLine("[panel] " + this.name + " out");
+			if (this.gameObject.activeSelf)
+			{
+				Console.WriteLine("[panel] " + this.name + " out");
+			}
 			this.gameObject.SetActive(false);
 		}
 	}

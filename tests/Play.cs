@@ -42,6 +42,18 @@ public sealed class Play : IDisposable
 		}
 	}
 
+	/// <summary>Turns the book to the game's spread and plays it: the camera flies to its desk.</summary>
+	public void Open(int game)
+	{
+		this.Run("tap BookMenu GoToGame" + game, "wait 3.5", "tap BookMenu PlayGame", "wait 1.5");
+	}
+
+	/// <summary>Presses on one object, drags to another and releases there.</summary>
+	public void Drag(string from, string to)
+	{
+		this.Run("pointer " + from, "press", "wait 0.1", "pointer " + to, "wait 0.1", "release", "wait 0.05");
+	}
+
 	/// <summary>How many printed lines are exactly this one.</summary>
 	public int Count(string line)
 	{
