@@ -170,7 +170,8 @@ public class Host
 		target.SendMessage(method, argument);
 	}
 
-	private void Collide(GameObject self, GameObject other, float speed, bool enter)
+	/// <summary>OnCollisionEnter or OnCollisionExit on the object's scripts: one contact with the other at that relative speed.</summary>
+	public void Collide(GameObject self, GameObject other, float speed, bool enter)
 	{
 		Collider selfCollider = self.GetComponentInChildren<Collider>();
 		Collider otherCollider = other.GetComponent<Collider>();

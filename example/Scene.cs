@@ -343,6 +343,7 @@ public class Scene
 	{
 		GameObject root = Make("Tank Game", null, 30f, 0f, 0f);
 		this.tank = root.AddComponent<TankManager>();
+		this.tank.turnSpeed = 0.1f;
 		root.AddComponent<AudioSource>();
 		Box(Make("Floor", root.transform, 0f, -0.05f, 2f), 8f, 0.1f, 8f);
 		GameObject body = Make("Tank", root.transform, 0f, 0.05f, 0f);
@@ -369,7 +370,7 @@ public class Scene
 			typeof(TankManager).GetField("tankTargets" + groups[g]).SetValue(this.tank, group);
 			for (int i = 0; i < counts[g]; i++)
 			{
-				GameObject target = Make("Tank Target", group, -2.5f + 0.8f * i / 1.5f, 0.1f, 1.5f + g * 1.5f);
+				GameObject target = Make("Tank Target", group, -1.5f + 0.5f * i, 0.1f, 1.5f + g);
 				target.AddComponent<Rigidbody>();
 				Painted(target, baseMaterial);
 				Box(target, 0.2f, 0.2f, 0.05f);
@@ -387,6 +388,8 @@ public class Scene
 		this.tank.mobileFireButton = Make("Fire Button", root.transform, 0f, 0f, 0f).AddComponent<UIButton>();
 		this.tank.mobileFireButton.gameObject.SetActive(false);
 		Box(Make("doormaskshell", root.transform, 0f, 0.2f, -3f), 2f, 0.4f, 0.1f);
+		this.tank.tankEngineAudioSource = Make("Tank Engine", body.transform, 0f, 0f, 0f).AddComponent<AudioSource>();
+		this.tank.tankEngineAudioSource.clip = new AudioClip("Tank Engine");
 	}
 
 	private void BuildPlane()
@@ -417,6 +420,8 @@ public class Scene
 			}
 		}
 		Box(Make("doormaskshell", root.transform, 0f, 0.5f, -3f), 2f, 1f, 0.1f);
+		this.plane.planeEngineAudioSource = Make("Plane Engine", body.transform, 0f, 0f, 0f).AddComponent<AudioSource>();
+		this.plane.planeEngineAudioSource.clip = new AudioClip("Plane Engine");
 	}
 
 	private void BuildLabyrinth()
