@@ -431,7 +431,7 @@ public class Scene
 		GameObject ball = Make("Labyrinth Ball", root.transform, -0.4f, 0.05f, -0.4f);
 		this.labyrinth.labyrinthBall = ball.transform;
 		this.labyrinth.labyrinthBallRigidbody = ball.AddComponent<Rigidbody>();
-		ball.AddComponent<AudioSource>();
+		ball.AddComponent<AudioSource>().clip = new AudioClip("Ball Rolling");
 		LabyrinthBallManager ballManager = ball.AddComponent<LabyrinthBallManager>();
 		ballManager.manager = this.labyrinth;
 		Box(ball, 0.04f, 0.04f, 0.04f);

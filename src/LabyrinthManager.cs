@@ -206,6 +206,7 @@ public class LabyrinthManager : Game {
                 this.labyrinthStoppersNormal.SetActive(true);
                 
                 this.labyrinthCheckpointsEasy.SetActive(true);
+                this.labyrinthCheckpointsNormal.SetActive(false);
                 
                 break;
             case 1:
@@ -213,8 +214,10 @@ public class LabyrinthManager : Game {
                 this.labyrinthCheckpoints.SetActive(true);
 
                 this.labyrinthStoppersNormal.SetActive(true);
+                this.labyrinthStoppersEasy.SetActive(false);
                 
                 this.labyrinthCheckpointsNormal.SetActive(true);
+                this.labyrinthCheckpointsEasy.SetActive(false);
                 
                 break;
             default:

@@ -18,11 +18,6 @@ public class MemoryTests
 		return colours.ToArray();
 	}
 
-	private static string Score(Play play)
-	{
-		return play.scene.bottomPanel.scoreText.Text;
-	}
-
 	[Fact]
 	public void SettingsDeskSetsDifficultyAndReturnGoesBack()
 	{
@@ -69,18 +64,18 @@ public class MemoryTests
 			int[] colours = Round(play, "Easy");
 			int wrong = (colours[0] + 1) % 8;
 			play.Drag("inkpot_" + wrong, "pencil_0");
-			Assert.Equal("0000", Score(play));
+			Assert.Equal("0000", play.Score);
 			Assert.Contains("[text] Overlay Points: -100", play.Output);
 			Assert.Contains("[sound] Memory inkInvalidAudioClip", play.Output);
 			play.Drag("inkpot_" + colours[0], "pencil_0");
-			Assert.Equal("1000", Score(play));
+			Assert.Equal("1000", play.Score);
 			Assert.Same(play.scene.memory.pencilMaterials[colours[0]], Host.Find("pencil_0").renderer.sharedMaterial);
 			Assert.Contains("[text] Overlay Points: +1000", play.Output);
 			play.Drag("inkpot_" + wrong, "pencil_1");
-			Assert.Equal(colours[1] == wrong ? "2000" : "0900", Score(play));
+			Assert.Equal(colours[1] == wrong ? "2000" : "0900", play.Score);
 			play.Drag("inkpot_" + colours[2], "Table");
 			Assert.Null(Host.Find("Ink Drop(Clone)"));
-			Assert.Equal(colours[1] == wrong ? "2000" : "0900", Score(play));
+			Assert.Equal(colours[1] == wrong ? "2000" : "0900", play.Score);
 		}
 	}
 
@@ -150,7 +145,7 @@ public class MemoryTests
 			}
 			play.Run("wait 7.5");
 			play.Drag("inkpot_" + colours[0], "pencil_0");
-			Assert.Equal("5000", Score(play));
+			Assert.Equal("5000", play.Score);
 			Assert.NotEqual("00:00", play.scene.bottomPanel.timeText.Text);
 		}
 	}

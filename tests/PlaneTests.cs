@@ -19,11 +19,6 @@ public class PlaneTests
 		play.Run("tap PlaneManager SettingsMode" + mode + "ButtonTap", "tap PlaneManager SettingsPlayButtonTap", "wait 1.2");
 	}
 
-	private static string Score(Play play)
-	{
-		return play.scene.bottomPanel.scoreText.Text;
-	}
-
 	/// <summary>One physics step in which the plane has flown that far forward.</summary>
 	private static void Fly(Play play, float distance)
 	{
@@ -102,13 +97,13 @@ public class PlaneTests
 			play.Open(3);
 			Round(play, "Easy");
 			play.Run("trigger \"Toy Plane\" Star", "trigger \"Toy Plane\" Star", "trigger \"Toy Plane\" Star");
-			Assert.Equal("3000", Score(play));
+			Assert.Equal("3000", play.Score);
 			Assert.Contains("[text] Instruction: 1 star left", play.Output);
 			play.Run("key R", "wait 0.05", "tap PlaneManager RibbonButtonTap");
-			Assert.Equal("2800", Score(play));
+			Assert.Equal("2800", play.Score);
 			play.scene.plane.plane.position = Vector3.zero;
 			play.Run("trigger \"Toy Plane\" doormaskshell");
-			Assert.Equal("2800", Score(play));
+			Assert.Equal("2800", play.Score);
 			Assert.Equal(new Vector3(40f, 0.1f, 0f), play.scene.plane.plane.position);
 			play.Run("collide \"Toy Plane\" Floor 1");
 			Assert.Contains("[sound] Plane Game planeCollisionAudioClips", play.Output);

@@ -29,6 +29,11 @@ public sealed class Play : IDisposable
 		get { return this.host.scene; }
 	}
 
+	public string Score
+	{
+		get { return this.scene.bottomPanel.scoreText.Text; }
+	}
+
 	public string Output
 	{
 		get { return this.output.ToString(); }

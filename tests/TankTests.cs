@@ -26,11 +26,6 @@ public class TankTests
 		return lit;
 	}
 
-	private static string Score(Play play)
-	{
-		return play.scene.bottomPanel.scoreText.Text;
-	}
-
 	[Fact]
 	public void DifficultySetsTheTargetCount()
 	{
@@ -84,16 +79,16 @@ public class TankTests
 			List<GameObject> lit = Round(play, "Easy");
 			lit[0].transform.position = new Vector3(30f, 0.1f, 1.2f);
 			play.Run("key Space", "wait 1.2");
-			Assert.Equal("1000", Score(play));
+			Assert.Equal("1000", play.Score);
 			Assert.Contains("[text] Overlay Points: +1000", play.Output);
 			lit[0].transform.position = new Vector3(25f, 0.1f, 5f);
 			lit[1].transform.position = new Vector3(30.05f, 0.1f, 1.2f);
 			lit[2].transform.position = new Vector3(30.18f, 0.1f, 1.2f);
 			play.Run("tap TankManager MobileFireButtonTap", "wait 1.2");
-			Assert.Equal("2000", Score(play));
+			Assert.Equal("2000", play.Score);
 			Assert.Equal(2, play.Count("[text] Overlay Points: +500"));
 			play.Run("key Space", "wait 4");
-			Assert.Equal("2000", Score(play));
+			Assert.Equal("2000", play.Score);
 			Assert.Contains("[material] Tank Target: Tank Game tankTargetFadeMaterial", play.Output);
 			Assert.False(lit[0].activeSelf);
 			Assert.False(lit[2].activeSelf);
@@ -110,11 +105,11 @@ public class TankTests
 			List<GameObject> lit = Round(play, "Easy");
 			GameObject tank = play.scene.tank.tank.gameObject;
 			play.host.Collide(tank, lit[0], 0.2f, true);
-			Assert.Equal("0000", Score(play));
+			Assert.Equal("0000", play.Score);
 			play.host.Collide(tank, lit[0], 0.5f, true);
-			Assert.Equal("0250", Score(play));
+			Assert.Equal("0250", play.Score);
 			play.host.Collide(tank, lit[1].transform.FindChild("Tank Target Bullseyes").gameObject, 0.5f, true);
-			Assert.Equal("0500", Score(play));
+			Assert.Equal("0500", play.Score);
 			Assert.Contains("[text] Instruction: 2 targets left", play.Output);
 			int crashes = play.Count("[sound] Tank Game tankCollisionAudioClips 0") + play.Count("[sound] Tank Game tankCollisionAudioClips 1");
 			play.Run("collide Tank Floor 1");
@@ -132,17 +127,17 @@ public class TankTests
 			Transform tank = play.scene.tank.tank;
 			Vector3 start = tank.position;
 			play.Run("key R", "wait 0.05");
-			Assert.Equal("0000", Score(play));
+			Assert.Equal("0000", play.Score);
 			play.host.Collide(tank.gameObject, lit[0], 1f, true);
 			tank.position = new Vector3(31f, 0.05f, 2f);
 			play.Run("key R", "wait 0.05");
-			Assert.Equal("0150", Score(play));
+			Assert.Equal("0150", play.Score);
 			Assert.Equal(start, tank.position);
 			play.Run("tap TankManager RibbonButtonTap");
-			Assert.Equal("0050", Score(play));
+			Assert.Equal("0050", play.Score);
 			tank.position = new Vector3(31f, 0.05f, 2f);
 			play.Run("trigger Tank doormaskshell");
-			Assert.Equal("0050", Score(play));
+			Assert.Equal("0050", play.Score);
 			Assert.Equal(start, tank.position);
 			Assert.Equal(3, play.Count("[sound] Tank Game yipeeAudioClip") - 1);
 		}
