@@ -25,7 +25,6 @@ namespace UnityEngine
 	{
 		public Vector2 position;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	public static class SleepTimeout
@@ -61,11 +60,6 @@ namespace UnityEngine
 		public static Touch[] touches
 		{
 			get { return frameTouches; }
-		}
-
-		public static int touchCount
-		{
-			get { return frameTouches.Length; }
 		}
 
 		public static bool GetMouseButton(int button)

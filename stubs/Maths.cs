@@ -28,8 +28,6 @@ namespace UnityEngine
 		public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static bool Approximately(float a, float b) { return Math.Abs(a - b) < 1e-5f; }
 	}
 
 	public struct Vector2
@@ -526,11 +524,6 @@ namespace UnityEngine
 		public static float Range(float min, float max)
 		{
 			return min + generator.Next(0, 16777217) / 16777216f * (max - min);
-		}
-
-		public static float value
-		{
-			get { return (float)generator.NextDouble(); }
 		}
 	}
 }

@@ -81,13 +81,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			GameObject source = original as GameObject;
-			if (source == null)
-			{
-				Component component = original as Component;
-				return component.gameObject.CloneAt(null, null).GetComponent(component.GetType());
-			}
-			return source.CloneAt(null, null);
+			return ((GameObject)original).CloneAt(null, null);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -313,16 +307,6 @@ namespace UnityEngine
 			get { return this.GetComponent<Rigidbody>(); }
 		}
 
-		public Collider collider
-		{
-			get { return this.GetComponent<Collider>(); }
-		}
-
-		public Camera camera
-		{
-			get { return this.GetComponent<Camera>(); }
-		}
-
 		/// <summary>
 		/// Copies this object with its children and components. References that point inside the
 		/// copied hierarchy are pointed at the copies, as the engine does.
@@ -435,16 +419,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody
 		{
 			get { return this.gameObject.rigidbody; }
-		}
-
-		public Collider collider
-		{
-			get { return this.gameObject.collider; }
-		}
-
-		public Camera camera
-		{
-			get { return this.gameObject.camera; }
 		}
 
 		public Component GetComponent(Type type)
@@ -578,16 +552,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount
-		{
-			get { return this.children.Count; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return this.children[index];
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return this.children.ToArray().GetEnumerator();
@@ -635,11 +599,6 @@ namespace UnityEngine
 		public Vector3 up
 		{
 			get { return this.rotation * Vector3.up; }
-		}
-
-		public Vector3 right
-		{
-			get { return this.rotation * Vector3.right; }
 		}
 
 		public void Rotate(Vector3 eulerAngles)

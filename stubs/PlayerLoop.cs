@@ -14,8 +14,6 @@ namespace UnityEngine
 		public static float time;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		public static float fixedTime;
-		public static float realtimeSinceStartup;
 		public static int frameCount;
 	}
 
@@ -126,7 +124,7 @@ namespace UnityEngine
 		{
 			objects.Clear();
 			pendingDestroys.Clear();
-			Time.time = Time.fixedTime = Time.realtimeSinceStartup = fixedAccumulator = 0f;
+			Time.time = fixedAccumulator = 0f;
 			Time.deltaTime = 0f;
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
@@ -382,7 +380,6 @@ namespace UnityEngine
 			Input.BeginFrame();
 			Time.frameCount++;
 			float scaled = realDeltaTime * Time.timeScale;
-			Time.realtimeSinceStartup += realDeltaTime;
 			foreach (MonoBehaviour behaviour in Running())
 			{
 				if (!behaviour.started && behaviour.enabled && behaviour.gameObject.activeInHierarchy)
@@ -395,7 +392,6 @@ namespace UnityEngine
 			while (fixedAccumulator >= Time.fixedDeltaTime - 0.00001f)
 			{
 				fixedAccumulator -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				Send("FixedUpdate");
 				ResumeCoroutines(true);
