@@ -3,7 +3,6 @@
 // finds by name, shares or counts is built by hand; the other references are filled in one step
 // with blank objects named after their fields, as a scene file would hold them.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
