@@ -491,16 +491,19 @@ public class Scene
 			{
 				foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 				{
-					if (field.IsDefined(typeof(HideInInspector), true) || field.Name == "followTarget" || field.GetValue(component) is Array && ((Array)field.GetValue(component)).Length > 0 || field.GetValue(component) is UnityEngine.Object && (UnityEngine.Object)field.GetValue(component))
+					object value = field.GetValue(component);
+					bool wired = value is Array ? ((Array)value).Length > 0 : (value is UnityEngine.Object && (UnityEngine.Object)value);
+					if (wired || field.IsDefined(typeof(HideInInspector), true) || field.Name == "followTarget")
 					{
 						continue;
 					}
 					string name = owner.name + " " + field.Name;
 					if (field.FieldType.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType.GetElementType()))
 					{
-						Array blanks = Array.CreateInstance(field.FieldType.GetElementType(), 2);
-						blanks.SetValue(this.Blank(field.FieldType.GetElementType(), name + " 0"), 0);
-						blanks.SetValue(this.Blank(field.FieldType.GetElementType(), name + " 1"), 1);
+						Type element = field.FieldType.GetElementType();
+						Array blanks = Array.CreateInstance(element, 2);
+						blanks.SetValue(this.Blank(element, name + " 0"), 0);
+						blanks.SetValue(this.Blank(element, name + " 1"), 1);
 						field.SetValue(component, blanks);
 					}
 					else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))

@@ -255,11 +255,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName)
-		{
-			this.SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, object value)
 		{
 			this.SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -444,11 +439,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
 			return this.gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			this.gameObject.SendMessage(methodName);
 		}
 
 		public void SendMessage(string methodName, object value)

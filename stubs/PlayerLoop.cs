@@ -158,7 +158,7 @@ namespace UnityEngine
 			{
 				return;
 			}
-			List<MonoBehaviour> behaviours = Behaviours(root, true);
+			MonoBehaviour[] behaviours = root.GetComponentsInChildren<MonoBehaviour>(false);
 			foreach (MonoBehaviour behaviour in behaviours)
 			{
 				Awake(behaviour);
@@ -167,12 +167,6 @@ namespace UnityEngine
 			{
 				Enable(behaviour);
 			}
-		}
-
-		private static List<MonoBehaviour> Behaviours(GameObject root, bool activeOnly)
-		{
-			List<MonoBehaviour> found = new List<MonoBehaviour>(root.GetComponentsInChildren<MonoBehaviour>(!activeOnly));
-			return found;
 		}
 
 		private static void Awake(MonoBehaviour behaviour)
@@ -228,7 +222,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				foreach (MonoBehaviour behaviour in Behaviours(gameObject, false))
+				foreach (MonoBehaviour behaviour in gameObject.GetComponentsInChildren<MonoBehaviour>(true))
 				{
 					if (!behaviour.gameObject.activeInHierarchy)
 					{
@@ -426,7 +420,7 @@ namespace UnityEngine
 			if (gameObject != null)
 			{
 				bool wasActive = gameObject.activeInHierarchy;
-				foreach (MonoBehaviour behaviour in Behaviours(gameObject, false))
+				foreach (MonoBehaviour behaviour in gameObject.GetComponentsInChildren<MonoBehaviour>(true))
 				{
 					if (wasActive)
 					{

@@ -6,12 +6,7 @@ public class PlaneTests
 {
 	private static List<GameObject> Lit(Play play)
 	{
-		List<GameObject> lit = new List<GameObject>();
-		foreach (Collider star in play.scene.plane.stars.GetComponentsInChildren<Collider>())
-		{
-			lit.Add(star.gameObject);
-		}
-		return lit;
+		return Play.Lit<Collider>(play.scene.plane.stars);
 	}
 
 	private static void Round(Play play, string mode)

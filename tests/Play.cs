@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -45,6 +46,17 @@ public sealed class Play : IDisposable
 		{
 			this.host.Run(line);
 		}
+	}
+
+	/// <summary>The active objects under the root that carry that component: lit targets or stars.</summary>
+	public static List<GameObject> Lit<T>(Transform root) where T : Component
+	{
+		List<GameObject> lit = new List<GameObject>();
+		foreach (T part in root.GetComponentsInChildren<T>())
+		{
+			lit.Add(part.gameObject);
+		}
+		return lit;
 	}
 
 	/// <summary>Turns the book to the game's spread and plays it: the camera flies to its desk.</summary>

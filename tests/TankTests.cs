@@ -6,12 +6,7 @@ public class TankTests
 {
 	private static List<GameObject> Lit(Play play)
 	{
-		List<GameObject> lit = new List<GameObject>();
-		foreach (Rigidbody target in play.scene.tank.tankTargets.GetComponentsInChildren<Rigidbody>())
-		{
-			lit.Add(target.gameObject);
-		}
-		return lit;
+		return Play.Lit<Rigidbody>(play.scene.tank.tankTargets);
 	}
 
 	/// <summary>Plays a round of that difficulty; the lit targets are put out of the cannon's way.</summary>
