@@ -517,6 +517,8 @@ public class PaintManager : Game
         GameManager.instance.GameDidEnd();
         GUICameraManager.instance.DisableMainCameraUI();
         StartCoroutine(TransitionToMainMenu());
+        topLeftPanel.panel.Dismiss();
+        topRightPanel.panel.Dismiss();
     }
 
     private IEnumerator TransitionToMainMenu()

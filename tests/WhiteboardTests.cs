@@ -105,6 +105,8 @@ public class WhiteboardTests
 			Assert.Equal(0.01f, JCloudData.GetFloat("Whiteboard_Erased"), 5);
 			Assert.InRange(JCloudData.GetFloat("Whiteboard_Time"), 1f, 2f);
 			Assert.Contains("[text] statBValueText: 4 cm", play.Output);
+			Assert.Contains("[panel] Top Left Panel out", play.Output);
+			Assert.Contains("[panel] Top Right Panel out", play.Output);
 			play.Run("wait 1.5", "tap BookMenu PlayGame", "wait 1.5", "wait 3", "tap PaintManager AbandonButtonTap");
 			Assert.Equal(0.01f + 4f, JCloudData.GetFloat("Whiteboard_Drawn"), 3);
 			Assert.InRange(JCloudData.GetFloat("Whiteboard_Time"), 4f, 5.5f);
