@@ -407,11 +407,12 @@ public class Scene
 		Transform stars = Make("Stars", root.transform, 0f, 0f, 0f).transform;
 		this.plane.stars = stars;
 		string[] groups = { "Easy", "Normal", "Hard" };
+		int[] counts = { 6, 8, 12 };
 		for (int g = 0; g < groups.Length; g++)
 		{
 			Transform group = Make(groups[g], stars, 0f, 0f, 0f).transform;
 			typeof(PlaneManager).GetField("stars" + groups[g]).SetValue(this.plane, group);
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < counts[g]; i++)
 			{
 				GameObject star = Make("Star", group, -2f + 0.8f * i, 1f + 0.3f * g, 2f + g);
 				Box(star, 0.2f, 0.2f, 0.2f);
@@ -443,7 +444,6 @@ public class Scene
 		GameObject walls = Make("Walls", board.transform, 0f, 0f, 0f);
 		Box(Make("Wall", walls.transform, 0f, 0.03f, 0.5f), 1f, 0.04f, 0.02f);
 		Box(Make("Wall", walls.transform, 0f, 0.03f, -0.5f), 1f, 0.04f, 0.02f);
-		Box(Make("labyrinthcorkstopper", board.transform, 0.45f, 0.03f, 0.45f), 0.04f, 0.04f, 0.04f);
 		GameObject diamonds = Make("Diamonds", board.transform, 0f, 0f, 0f);
 		this.labyrinth.labyrinthDiamonds = diamonds;
 		for (int i = 0; i < 3; i++)
@@ -454,6 +454,7 @@ public class Scene
 		}
 		diamonds.SetActive(false);
 		this.labyrinth.labyrinthStoppers = this.Group(board, "Stoppers", "labyrinthcorkstopper", 0);
+		Box(Make("labyrinthcorkstopper", this.labyrinth.labyrinthStoppers.transform, 0.45f, 0.03f, 0.45f), 0.04f, 0.04f, 0.04f);
 		this.labyrinth.labyrinthStoppersEasy = this.Group(this.labyrinth.labyrinthStoppers, "Stoppers Easy", "labyrinthcorkstopper", 2);
 		this.labyrinth.labyrinthStoppersNormal = this.Group(this.labyrinth.labyrinthStoppers, "Stoppers Normal", "labyrinthcorkstopper", 1);
 		this.labyrinth.labyrinthCheckpoints = this.Group(board, "Checkpoints", null, 0);

@@ -126,11 +126,14 @@ public class PlaneTests
 		{
 			play.Open(3);
 			play.Run("tap PlaneManager SettingsModeEndlessButtonTap");
-			Round(play, "Easy");
-			play.Run("trigger \"Toy Plane\" Star");
+			Round(play, "Hard");
+			for (int i = 0; i < 7; i++)
+			{
+				play.Run("trigger \"Toy Plane\" Star");
+			}
 			Assert.Equal(3, Lit(play).Count);
 			play.Run("wait 4.1");
-			Assert.Equal(4, Lit(play).Count);
+			Assert.Equal(10, Lit(play).Count);
 			Assert.Contains("[text] Instruction: Collect as many stars as you can!", play.Output);
 		}
 	}
