@@ -116,11 +116,9 @@ public class Host
 			Named(words[1]).transform.position = new Vector3(Number(words[2]), Number(words[3]), Number(words[4]));
 			break;
 		case "trigger/3":
-			Named(words[1]).SendMessage("OnTriggerEnter", Named(words[2]).GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
-			break;
 		case "collide/4":
 		case "leave/3":
-			this.Collide(Named(words[1]), Named(words[2]), words.Count == 4 ? Number(words[3]) : 0f, words[0] == "collide");
+			this.Contact(words[0], Named(words[1]), Named(words[2]), words.Count == 4 ? Number(words[3]) : 0f);
 			break;
 		default:
 			throw new ArgumentException("no such command");
@@ -168,6 +166,23 @@ public class Host
 			argument = Number(value);
 		}
 		target.SendMessage(method, argument);
+	}
+
+	/// <summary>A trigger, collide or leave between two objects; as in the engine, none while either is switched off.</summary>
+	private void Contact(string kind, GameObject self, GameObject other, float speed)
+	{
+		if (!self.activeInHierarchy || !other.activeInHierarchy)
+		{
+			Console.WriteLine("[host] " + (self.activeInHierarchy ? other : self).name + " is switched off: no contact");
+		}
+		else if (kind == "trigger")
+		{
+			self.SendMessage("OnTriggerEnter", other.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+		}
+		else
+		{
+			this.Collide(self, other, speed, kind == "collide");
+		}
 	}
 
 	/// <summary>OnCollisionEnter or OnCollisionExit on the object's scripts: one contact with the other at that relative speed.</summary>
