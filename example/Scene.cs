@@ -338,6 +338,9 @@ public class Scene
 		}
 	}
 
+	/// <summary>Targets and stars in the easy, normal and hard groups: each more than its mode lights at once (4, 6, 10), so a refill always finds one unlit.</summary>
+	private static readonly int[] GroupSizes = { 6, 8, 12 };
+
 	private void BuildTank()
 	{
 		GameObject root = Make("Tank Game", null, 30f, 0f, 0f);
@@ -361,13 +364,12 @@ public class Scene
 		GameObject targets = Make("Tank Targets", root.transform, 0f, 0f, 0f);
 		this.tank.tankTargets = targets.transform;
 		string[] groups = { "Easy", "Normal", "Hard" };
-		int[] counts = { 6, 8, 12 };
 		Material baseMaterial = Paint("Target", 1f, 1f, 1f);
 		for (int g = 0; g < groups.Length; g++)
 		{
 			Transform group = Make(groups[g], targets.transform, 0f, 0f, 0f).transform;
 			typeof(TankManager).GetField("tankTargets" + groups[g]).SetValue(this.tank, group);
-			for (int i = 0; i < counts[g]; i++)
+			for (int i = 0; i < GroupSizes[g]; i++)
 			{
 				GameObject target = Make("Tank Target", group, -1.5f + 0.5f * i, 0.1f, 1.5f + g);
 				target.AddComponent<Rigidbody>();
@@ -407,12 +409,11 @@ public class Scene
 		Transform stars = Make("Stars", root.transform, 0f, 0f, 0f).transform;
 		this.plane.stars = stars;
 		string[] groups = { "Easy", "Normal", "Hard" };
-		int[] counts = { 6, 8, 12 };
 		for (int g = 0; g < groups.Length; g++)
 		{
 			Transform group = Make(groups[g], stars, 0f, 0f, 0f).transform;
 			typeof(PlaneManager).GetField("stars" + groups[g]).SetValue(this.plane, group);
-			for (int i = 0; i < counts[g]; i++)
+			for (int i = 0; i < GroupSizes[g]; i++)
 			{
 				GameObject star = Make("Star", group, -2f + 0.8f * i, 1f + 0.3f * g, 2f + g);
 				Box(star, 0.2f, 0.2f, 0.2f);
