@@ -63,6 +63,9 @@ public class LabyrinthManager : Game {
     
     // Game properties.
     private float gameTime;
+    // The part of gameTime already added to the stored total by a win, so a round carried on
+    // from it adds only its own time.
+    private float gameSavedTime;
     
     private int gameScore;
     private int gameMode;
@@ -238,6 +241,7 @@ public class LabyrinthManager : Game {
     
     private void EndGame() {
         this.gameTime = 0.0f;
+        this.gameSavedTime = 0.0f;
         this.gameScore = 0;
         
         this.labyrinthBall.position = this.labyrinthBallInitialPosition;
@@ -389,12 +393,13 @@ public class LabyrinthManager : Game {
         
         // Time and diamonds add to the lifetime totals. The score is kept only if it beats the
         // stored best.
-        JCloudData.SetFloat("Labyrinth_Time", JCloudData.GetFloat("Labyrinth_Time") + this.gameTime);
+        JCloudData.SetFloat("Labyrinth_Time", JCloudData.GetFloat("Labyrinth_Time") + this.gameTime - this.gameSavedTime);
         if (this.gameScore > JCloudData.GetInt("Labyrinth_Score")) {
             JCloudData.SetInt("Labyrinth_Score", this.gameScore);
         }
         JCloudData.SetInt("Labyrinth_Diamonds", JCloudData.GetInt("Labyrinth_Diamonds") + this.gameCollectedDiamondCount);
         JCloudData.Save();
+        this.gameSavedTime = this.gameTime;
     }
     
     public void BallDidCollectDiamond(GameObject diamond) {
@@ -584,7 +589,7 @@ public class LabyrinthManager : Game {
     // Game end.
     public void AbandonButtonTap() {
         // Stats are saved before EndGame, because EndGame zeroes the time and score being saved.
-        JCloudData.SetFloat("Labyrinth_Time", JCloudData.GetFloat("Labyrinth_Time") + this.gameTime);
+        JCloudData.SetFloat("Labyrinth_Time", JCloudData.GetFloat("Labyrinth_Time") + this.gameTime - this.gameSavedTime);
         if (this.gameScore > JCloudData.GetInt("Labyrinth_Score")) {
             JCloudData.SetInt("Labyrinth_Score", this.gameScore);
         }

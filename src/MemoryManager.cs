@@ -40,6 +40,9 @@ public class MemoryManager : Game {
 	public AudioClip inkInvalidAudioClip;
 	public BookMenu bookMenu;
 	private float gameTime;
+	// The part of gameTime already added to the stored total by a win, so a round carried on
+	// from it adds only its own time.
+	private float gameSavedTime;
 	private int gameScore;
 	private int gameValidCount;
 	private bool gameEndlessMode;
@@ -127,6 +130,7 @@ public class MemoryManager : Game {
 	
 	private void EndGame() {
 		gameTime=0;
+		gameSavedTime=0;
 		gameScore=0;
 		pencilBoxTop.animation.Stop();
 		pencilBoxTop.transform.localRotation=pencilBoxTopInitialLocalRotation;
@@ -296,12 +300,13 @@ public class MemoryManager : Game {
 								}
 								// Time and colour count add up across rounds in storage, while
 								// only the highest score is kept.
-								JCloudData.SetFloat("Memory_Time",JCloudData.GetFloat("Memory_Time")+gameTime);
+								JCloudData.SetFloat("Memory_Time",JCloudData.GetFloat("Memory_Time")+gameTime-gameSavedTime);
 								if(gameScore>JCloudData.GetInt("Memory_Score")) {
 									JCloudData.SetInt("Memory_Score",gameScore);
 								}
 								JCloudData.SetInt("Memory_Colors",JCloudData.GetInt("Memory_Colors")+gamePencilCount);
 								JCloudData.Save();
+								gameSavedTime=gameTime;
 							} else {
 								// The message key ends in 0, 1 or 2, because the integer
 								// Random.Range excludes its upper bound.
@@ -467,7 +472,7 @@ public class MemoryManager : Game {
 	public void AbandonButtonTap() {
 		// Abandoning adds this partial round's time and the full pencil count to the stored
 		// totals, even if some pencils are still grey.
-		JCloudData.SetFloat("Memory_Time",JCloudData.GetFloat("Memory_Time")+gameTime);
+		JCloudData.SetFloat("Memory_Time",JCloudData.GetFloat("Memory_Time")+gameTime-gameSavedTime);
 		if(gameScore>JCloudData.GetInt("Memory_Score")) {
 			JCloudData.SetInt("Memory_Score",gameScore);
 		}

@@ -82,6 +82,9 @@ public class PlaneManager : Game
 
 	// In-game variables
 	private float gameTime;
+	// The part of gameTime already added to the stored total by a win, so a round carried on
+	// from it adds only its own time.
+	private float gameSavedTime;
 	private int gameScore;
 	private int gameRemainingStars;
 	private int gameCollectedStars;
@@ -314,6 +317,7 @@ public class PlaneManager : Game
 		// Reset state
 		
 		gameTime = 0;
+		gameSavedTime = 0;
 		gameScore = 0;
 		
 		plane.transform.position = planeInitialPosition;
@@ -587,7 +591,7 @@ public class PlaneManager : Game
 
 			// Save game
 
-			JCloudData.SetFloat("Plane_Time", JCloudData.GetFloat("Plane_Time") + gameTime);
+			JCloudData.SetFloat("Plane_Time", JCloudData.GetFloat("Plane_Time") + gameTime - gameSavedTime);
 
 			// Best score is kept as a maximum, while time and stars are added up.
 			if(gameScore > JCloudData.GetInt("Plane_Score"))
@@ -598,6 +602,7 @@ public class PlaneManager : Game
 			JCloudData.SetInt("Plane_Stars", JCloudData.GetInt("Plane_Stars") + gameCollectedStars);
 			
 			JCloudData.Save();
+			gameSavedTime = gameTime;
 			
 			mobileJoystick.gameObject.SetActive(false);
 
@@ -872,7 +877,7 @@ public class PlaneManager : Game
 	public void AbandonButtonTap()
 	{
 		// Saves the same totals as a win, so a partial round still adds its time and stars.
-		JCloudData.SetFloat("Plane_Time", JCloudData.GetFloat("Plane_Time") + gameTime);
+		JCloudData.SetFloat("Plane_Time", JCloudData.GetFloat("Plane_Time") + gameTime - gameSavedTime);
 		
 		if(gameScore > JCloudData.GetInt("Plane_Score"))
 		{

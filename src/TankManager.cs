@@ -112,6 +112,9 @@ public class TankManager : Game
   private float maxVelocitySqr;
   
   private float gameTime;
+  // The part of gameTime already added to the stored total by a win, so a round carried on from
+  // it adds only its own time.
+  private float gameSavedTime;
   private int gameScore;
   private int gameRemainingTargets;
   private int gameMode;
@@ -260,6 +263,7 @@ public class TankManager : Game
   void EndGame()
   {
     gameTime = 0.0f;
+    gameSavedTime = 0.0f;
     gameScore = 0;
     
     tank.position = tankInitialPosition;
@@ -700,7 +704,7 @@ public class TankManager : Game
       ribbonPanel.panel.Dismiss();
       victoryCameraManager.EnableScreenBlurring();
       
-      JCloudData.SetFloat("Tank_Time", JCloudData.GetFloat("Tank_Time") + gameTime);
+      JCloudData.SetFloat("Tank_Time", JCloudData.GetFloat("Tank_Time") + gameTime - gameSavedTime);
       if (gameScore > JCloudData.GetInt("Tank_Score"))
       {
         JCloudData.SetInt("Tank_Score", gameScore);
@@ -709,6 +713,7 @@ public class TankManager : Game
       // this point.
       JCloudData.SetInt("Tank_Targets", JCloudData.GetInt("Tank_Targets") + gameTargetCount - gameRemainingTargets);
       JCloudData.Save();
+      gameSavedTime = gameTime;
       
       mobileJoystick.gameObject.SetActive(false);
       mobileFireButton.gameObject.SetActive(false);
@@ -909,7 +914,7 @@ public class TankManager : Game
   {
     // The stats are saved before EndGame, because EndGame sets gameTime and gameScore back to
     // zero.
-    JCloudData.SetFloat("Tank_Time", JCloudData.GetFloat("Tank_Time") + gameTime);
+    JCloudData.SetFloat("Tank_Time", JCloudData.GetFloat("Tank_Time") + gameTime - gameSavedTime);
     if (gameScore > JCloudData.GetInt("Tank_Score"))
     {
       JCloudData.SetInt("Tank_Score", gameScore);

@@ -150,6 +150,7 @@ public class LabyrinthTests
 			play.Run(Ball + "labyrinthdiamond", "tap LabyrinthManager AbandonButtonTap", "wait 1.2");
 			Assert.Equal(2000, JCloudData.GetInt("Labyrinth_Score"));
 			Assert.Equal(2, JCloudData.GetInt("Labyrinth_Diamonds"));
+			Assert.InRange(JCloudData.GetFloat("Labyrinth_Time"), 1f, 1.5f);
 			Assert.False(play.scene.labyrinth.labyrinthBall.gameObject.activeSelf);
 			play.Run("tap LabyrinthManager SettingsReturnButtonTap", "wait 1.2");
 			Assert.Contains("[text] statCValueText: 2", play.Output);

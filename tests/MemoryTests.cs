@@ -147,6 +147,8 @@ public class MemoryTests
 			play.Drag("inkpot_" + colours[0], "pencil_0");
 			Assert.Equal("5000", play.Score);
 			Assert.NotEqual("00:00", play.scene.bottomPanel.timeText.Text);
+			play.Run("tap MemoryManager AbandonButtonTap");
+			Assert.InRange(JCloudData.GetFloat("Memory_Time"), 1.5f, 2.5f);
 		}
 	}
 

@@ -160,6 +160,7 @@ public class PlaneTests
 			play.Run("trigger \"Toy Plane\" Star", "tap PlaneManager AbandonButtonTap", "wait 1.2");
 			Assert.Equal(5, JCloudData.GetInt("Plane_Stars"));
 			Assert.Equal(5000, JCloudData.GetInt("Plane_Score"));
+			Assert.InRange(JCloudData.GetFloat("Plane_Time"), 2f, 2.6f);
 			play.Run("tap PlaneManager SettingsReturnButtonTap", "wait 1.2");
 			Assert.Contains("[text] statCValueText: 5", play.Output);
 		}

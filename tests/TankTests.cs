@@ -158,7 +158,7 @@ public class TankTests
 			Assert.True(play.scene.tank.gameIsActive);
 			play.Run("wait 1", "tap TankManager AbandonButtonTap", "wait 1.2");
 			Assert.Equal(4, JCloudData.GetInt("Tank_Targets"));
-			Assert.InRange(JCloudData.GetFloat("Tank_Time"), 1.3f, 1.6f);
+			Assert.InRange(JCloudData.GetFloat("Tank_Time"), 1.2f, 1.35f);
 			Assert.Equal(1000, JCloudData.GetInt("Tank_Score"));
 			play.Run("tap TankManager SettingsReturnButtonTap", "wait 1.2");
 			Assert.Contains("[text] statCValueText: 4", play.Output);
