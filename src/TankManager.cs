@@ -428,21 +428,22 @@ public class TankManager : Game
     gameScore += (bullseyes ? 1000 : 500);
     bottomPanel.SetScore(gameScore.ToString("D4"));
     audio.PlayOneShot(tankValidTargetAudioClip);
-    // Endless mode never lowers gameRemainingTargets, so it never reaches victory and never saves
-    // stats through DecrementRemainingTargets.
+    // Endless mode never goes through DecrementRemainingTargets, so it never reaches victory; it
+    // still lowers gameRemainingTargets, past zero, so that abandon saves the targets hit.
     if (!gameEndlessMode)
     {
       DecrementRemainingTargets();
     }
     else
     {
+      gameRemainingTargets--;
       /* Spawn a new target after a few seconds. */
       StartCoroutine(SpawnNewTarget(4));
     }
     
     // Once the last target is down, no score text is shown, leaving the victory screen to take
     // over.
-    if (gameRemainingTargets != 0)
+    if (gameEndlessMode || gameRemainingTargets != 0)
     {
       if (bullseyes)
       {
@@ -475,11 +476,12 @@ public class TankManager : Game
     }
     else
     {
+      gameRemainingTargets--;
       /* Spawn a new target after a few seconds. */
       StartCoroutine(SpawnNewTarget(4));
     }
     
-    if (gameRemainingTargets != 0)
+    if (gameEndlessMode || gameRemainingTargets != 0)
     {
       GUICameraManager.instance.InstantiateTextOverlay(hitPoint, Localization.Localize("TANK_TARGETDOWN_" + Random.Range(0, 2)), 250);
     }
@@ -919,8 +921,7 @@ public class TankManager : Game
     {
       JCloudData.SetInt("Tank_Score", gameScore);
     }
-    // In endless mode gameRemainingTargets never drops, so this adds nothing however many targets
-    // were hit.
+    // In endless mode gameRemainingTargets drops past zero, so this adds every target hit.
     JCloudData.SetInt("Tank_Targets", JCloudData.GetInt("Tank_Targets") + gameTargetCount - gameRemainingTargets);
     JCloudData.Save();
     

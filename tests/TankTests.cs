@@ -184,7 +184,7 @@ public class TankTests
 			play.Run("wait 1");
 			Assert.Equal(4, Lit(play).Count);
 			play.Run("tap TankManager AbandonButtonTap");
-			Assert.Equal(0, JCloudData.GetInt("Tank_Targets"));
+			Assert.Equal(4, JCloudData.GetInt("Tank_Targets"));
 			Assert.Equal(1000, JCloudData.GetInt("Tank_Score"));
 		}
 	}
