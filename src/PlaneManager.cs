@@ -235,6 +235,7 @@ public class PlaneManager : Game
 		
 		plane.transform.position = planeInitialPosition;
 		plane.transform.rotation = planeInitialRotation;
+		planeLastPosition = planeInitialPosition;
 		
 		planeRigidbody.velocity = Vector3.zero;
 		planeRigidbody.angularVelocity = Vector3.zero;
@@ -463,6 +464,7 @@ public class PlaneManager : Game
 
 		plane.transform.position = planeInitialPosition;
 		plane.transform.rotation = planeInitialRotation;
+		planeLastPosition = planeInitialPosition;
 
 		planeRigidbody.velocity = Vector3.zero;
 		planeRigidbody.angularVelocity = Vector3.zero;
