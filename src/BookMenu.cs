@@ -1,6 +1,4 @@
-using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 /// <summary>
 /// Page numbers are 1-based. Page 1 is the main menu, pages 2 to 6 are games 0 to 4, page 7 is
@@ -37,7 +35,6 @@ public class BookMenu : MonoBehaviour
 		// The first render is deferred by one frame.
 		yield return null;
 		this.bookRenderer.UpdatePageWithMainMenuPage(0, false);
-		yield break;
 	}
 	public IEnumerator FlipToPage(int pageNumber)
 	{
@@ -47,13 +44,11 @@ public class BookMenu : MonoBehaviour
 		this.desiredPage = pageNumber;
 		// Menu UI is disabled for the whole flip and re-enabled only when the book settles.
 		GUICameraManager.instance.DisableMainCameraUI();
-		UIButton3D[] componentsInChildren = base.GetComponentsInChildren<UIButton3D>(true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		foreach (UIButton3D button in base.GetComponentsInChildren<UIButton3D>(true))
 		{
-			UIButton3D uIButton3D = componentsInChildren[i];
 			// Resets every 3D button, including inactive ones, so none stays highlighted on a page
 			// that turns away.
-			uIButton3D.SetControlState(UIButton3D.CONTROL_STATE.NORMAL);
+			button.SetControlState(UIButton3D.CONTROL_STATE.NORMAL);
 		}
 		yield return null;
 		this.Refresh();
@@ -62,10 +57,10 @@ public class BookMenu : MonoBehaviour
 		{
 			// Speed grows with the square root of the distance and never drops below 1x. For
 			// example, 4 pages away flips at 2x and 9 pages away at 3x, so long jumps stay brief.
-			float num = Mathf.Sqrt(Mathf.Max(1f, (float)Mathf.Abs(this.desiredPage - this.book.page)));
+			float speedFactor = Mathf.Sqrt(Mathf.Max(1f, Mathf.Abs(this.desiredPage - this.book.page)));
 			if (this.desiredPage > this.book.page)
 			{
-				this.book.turn += Time.deltaTime * this.flipSpeed * num;
+				this.book.turn += Time.deltaTime * this.flipSpeed * speedFactor;
 				// Surplus turn carries into the next page, so a large frame step can pass several
 				// pages. The turn snaps to 0 when the target page is reached.
 				while (this.book.turn >= 1f)
@@ -81,7 +76,7 @@ public class BookMenu : MonoBehaviour
 			}
 			else
 			{
-				this.book.turn -= Time.deltaTime * this.flipSpeed * num;
+				this.book.turn -= Time.deltaTime * this.flipSpeed * speedFactor;
 				// Mirror of the forward case. Going below 0 steps back one page and continues that
 				// page's turn from near 1.
 				while (this.book.turn <= 0f)
@@ -96,17 +91,17 @@ public class BookMenu : MonoBehaviour
 					base.audio.PlayOneShot(this.pageFlipAudioClip);
 				}
 			}
-			int num2 = this.currentRenderPage;
+			int previousRenderPage = this.currentRenderPage;
 			// The spread being drawn: page - 1 at rest, and one more while a leaf is mid-turn. For
 			// example, page 3 with turn 0.4 gives 3.
 			this.currentRenderPage = this.book.page - 1 + ((this.book.turn == 0f) ? 0 : 1);
-			if (num2 < this.currentRenderPage)
+			if (previousRenderPage < this.currentRenderPage)
 			{
 				base.audio.PlayOneShot(this.pageFlipAudioClip);
 			}
 			// Moving forward, only the newly revealed spread is rendered into its slots. The other
 			// slots still hold content drawn earlier.
-			if (num2 < this.currentRenderPage)
+			if (previousRenderPage < this.currentRenderPage)
 			{
 				switch (this.currentRenderPage)
 				{
@@ -148,7 +143,7 @@ public class BookMenu : MonoBehaviour
 					break;
 				}
 			}
-			else if (num2 > this.currentRenderPage)
+			else if (previousRenderPage > this.currentRenderPage)
 			{
 				switch (this.currentRenderPage)
 				{
@@ -197,7 +192,6 @@ public class BookMenu : MonoBehaviour
 		this.page2.enabled = false;
 		this.page3.enabled = false;
 		GUICameraManager.instance.EnableMainCameraUI();
-		yield break;
 	}
 	public void GoToGame0()
 	{
@@ -280,7 +274,6 @@ public class BookMenu : MonoBehaviour
 		}
 		this.gameManager.GameDidStart(this.currentGame);
 		GUICameraManager.instance.EnableMainCameraUI();
-		yield break;
 	}
 	/// <summary>
 	/// Render textures lost their content, so every slot for the current page is redrawn.
