@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 public class TankProjectileManager : MonoBehaviour
@@ -14,9 +13,6 @@ public class TankProjectileManager : MonoBehaviour
 	public float explosionRadius = 0.1f;
 	public Vector2 bullseyesCenter = new Vector2(0.24707031f, 0.23144531f);
 	public float bullseyesRadius = 0.21875f;
-	public TankProjectileManager()
-	{
-	}
 	private void LateUpdate()
 	{
 		// Pitching the shell a little each frame bends its path downward, so downwardSpeed in
@@ -24,13 +20,13 @@ public class TankProjectileManager : MonoBehaviour
 		base.transform.Rotate(Time.deltaTime * this.downwardSpeed, 0f, 0f, Space.Self);
 		// Distance covered this frame. The raycast below uses the same length, so a hit is found
 		// before the shell would pass through a collider.
-		float num = this.projectileSpeed * Time.deltaTime;
+		float frameDistance = this.projectileSpeed * Time.deltaTime;
 		// The trail is a separate transform that copies the shell's motion, so it keeps drawing
 		// after the shell is destroyed.
 		this.trail.Rotate(Time.deltaTime * this.downwardSpeed, 0f, 0f, Space.Self);
-		this.trail.Translate(Vector3.forward * num);
+		this.trail.Translate(Vector3.forward * frameDistance);
 		RaycastHit raycastHit;
-		if (Physics.Raycast(base.transform.position, base.transform.TransformDirection(Vector3.forward), out raycastHit, num))
+		if (Physics.Raycast(base.transform.position, base.transform.TransformDirection(Vector3.forward), out raycastHit, frameDistance))
 		{
 			// Destroy takes effect at the end of the frame, so the rest of this block still runs
 			// with valid references.
@@ -43,12 +39,9 @@ public class TankProjectileManager : MonoBehaviour
 			}
 			// Splash pass: every collider within explosionRadius of the impact point is pushed and
 			// checked for splash hits.
-			Collider[] array = Physics.OverlapSphere(raycastHit.point, this.explosionRadius);
-			List<Collider> list = new List<Collider>();
-			Collider[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			List<Collider> splashTargets = new List<Collider>();
+			foreach (Collider collider in Physics.OverlapSphere(raycastHit.point, this.explosionRadius))
 			{
-				Collider collider = array2[i];
 				if (collider.rigidbody)
 				{
 					// The last argument is an upward modifier of 3, which makes nearby bodies lift
@@ -60,31 +53,31 @@ public class TankProjectileManager : MonoBehaviour
 				// direct hit.
 				if ((collider.name == "Tank Target Bullseyes" || collider.name == "Tank Target") && !collider.transform.IsChildOf(raycastHit.collider.transform) && !raycastHit.collider.transform.IsChildOf(collider.transform) && collider != raycastHit.collider)
 				{
-					list.Add(collider);
+					splashTargets.Add(collider);
 				}
 			}
 			// The explosion faces along the surface normal at the impact point.
 			UnityEngine.Object.Instantiate(this.projectileExplosionPrefab, raycastHit.point, Quaternion.LookRotation(raycastHit.normal));
 			// Splash hits are always reported with false, so only a direct hit can count as a
 			// bullseye.
-			foreach (Collider current in list)
+			foreach (Collider splashTarget in splashTargets)
 			{
-				if (current.name == "Tank Target Bullseyes")
+				if (splashTarget.name == "Tank Target Bullseyes")
 				{
 					// The bullseye collider is a child, so the mark and the report go to its
 					// parent target object.
-					if (current.transform.parent.tag == "Untagged")
+					if (splashTarget.transform.parent.tag == "Untagged")
 					{
 						// The tag marks a target as already scored. Later shells skip it because
 						// only "Untagged" targets are reported.
-						current.transform.parent.tag = "Marked Tank Target";
-						this.manager.DidHitTarget(current.transform.parent.gameObject, false, raycastHit.point);
+						splashTarget.transform.parent.tag = "Marked Tank Target";
+						this.manager.DidHitTarget(splashTarget.transform.parent.gameObject, false, raycastHit.point);
 					}
 				}
-				else if (current.name == "Tank Target" && current.transform.tag == "Untagged")
+				else if (splashTarget.name == "Tank Target" && splashTarget.transform.tag == "Untagged")
 				{
-					current.transform.tag = "Marked Tank Target";
-					this.manager.DidHitTarget(current.gameObject, false, raycastHit.point);
+					splashTarget.transform.tag = "Marked Tank Target";
+					this.manager.DidHitTarget(splashTarget.gameObject, false, raycastHit.point);
 				}
 			}
 			if (raycastHit.collider.name == "Tank Target Bullseyes")
@@ -104,7 +97,7 @@ public class TankProjectileManager : MonoBehaviour
 					this.manager.DidHitTarget(raycastHit.collider.gameObject, false, raycastHit.point);
 				}
 			}
-			else if (list.Count == 0)
+			else if (splashTargets.Count == 0)
 			{
 				this.manager.DidHitNonTarget();
 			}
@@ -112,7 +105,7 @@ public class TankProjectileManager : MonoBehaviour
 		else
 		{
 			// No hit within this frame's travel, so the shell moves the full distance.
-			base.transform.Translate(Vector3.forward * num);
+			base.transform.Translate(Vector3.forward * frameDistance);
 		}
 	}
 }
