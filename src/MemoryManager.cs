@@ -80,9 +80,9 @@ public class MemoryManager : Game {
 		get {
 			// A stored total of 125.7 seconds displays as "02:05"; the fraction of a second is
 			// dropped.
-			float gameTime=JCloudData.GetFloat("Memory_Time");
-			int minutes=Mathf.FloorToInt(gameTime/60);
-			int seconds=Mathf.FloorToInt(gameTime-(minutes*60));
+			float totalSeconds=JCloudData.GetFloat("Memory_Time");
+			int minutes=Mathf.FloorToInt(totalSeconds/60);
+			int seconds=Mathf.FloorToInt(totalSeconds-(minutes*60));
 			return minutes.ToString("D2")+":"+seconds.ToString("D2");
 		}
 	}
@@ -122,9 +122,9 @@ public class MemoryManager : Game {
 		pencilBoxTop.animation.Stop();
 		pencilBoxTop.transform.localRotation=pencilBoxTopInitialLocalRotation;
 		gameValidCount=0;
-		// -1 is Unity's SleepTimeout.NeverSleep, which keeps the screen awake during play; it is
-		// restored on victory, abandon and pause.
-		Screen.sleepTimeout=-1;
+		// Keeps the screen awake during play; the user's setting is restored on victory, abandon
+		// and pause.
+		Screen.sleepTimeout=SleepTimeout.NeverSleep;
 		StartCoroutine(CommenceGame());
 	}
 	
@@ -347,45 +347,44 @@ public class MemoryManager : Game {
 		if(pencilMaterials==null || pencilMaterials.Length==0 || maxColors>pencilMaterials.Length) {
 			return;
 		}
-		DateTime now=DateTime.Now;
 		// Reseeds the global Unity random generator from the clock each round, which also affects
 		// every other caller of it.
-		UnityEngine.Random.seed=(int)now.Ticks;
+		UnityEngine.Random.seed=(int)DateTime.Now.Ticks;
 		// Picks maxColors distinct material indices; a clash moves up by one and wraps at the end,
 		// so the loop ends while maxColors is no more than pencilMaterials.Length. For example,
 		// with 8 materials and indices {7} taken, a new 7 becomes 0.
 		int[] indices=new int[maxColors];
-		for(int i2=0;i2<maxColors;i2++) {
-			indices[i2]=UnityEngine.Random.Range(0,pencilMaterials.Length);
-			bool b;
+		for(int colorIndex=0;colorIndex<maxColors;colorIndex++) {
+			indices[colorIndex]=UnityEngine.Random.Range(0,pencilMaterials.Length);
+			bool taken;
 			do {
-				b=false;
-				for(int j2=0;j2<i2;j2++) {
-					if(indices[i2]==indices[j2]) {
-						b=true;
+				taken=false;
+				for(int otherIndex=0;otherIndex<colorIndex;otherIndex++) {
+					if(indices[colorIndex]==indices[otherIndex]) {
+						taken=true;
 						break;
 					}
 				}
-				if(b) {
-					indices[i2]++;
-					if(indices[i2]>=pencilMaterials.Length) {
-						indices[i2]=0;
+				if(taken) {
+					indices[colorIndex]++;
+					if(indices[colorIndex]>=pencilMaterials.Length) {
+						indices[colorIndex]=0;
 					}
 				}
-			} while(b);
+			} while(taken);
 		}
 		// Every pencil draws one colour from the chosen set, so colours can repeat and some may
 		// not be used; hard mode has 10 pencils and 8 colours, so at least one repeats.
 		pencilGameMaterial=new Material[maxPencils];
-		for(int j3=0;j3<maxPencils;j3++) {
+		for(int pencilIndex=0;pencilIndex<maxPencils;pencilIndex++) {
 			// This assumes pencilRenderers lists the first maxPencils child pencils in the same
 			// order that the activation loop above walks them.
-			pencilRenderers[j3].sharedMaterial=pencilMaterials[indices[UnityEngine.Random.Range(0,maxColors)]];
-			pencilGameMaterial[j3]=pencilRenderers[j3].sharedMaterial;
+			pencilRenderers[pencilIndex].sharedMaterial=pencilMaterials[indices[UnityEngine.Random.Range(0,maxColors)]];
+			pencilGameMaterial[pencilIndex]=pencilRenderers[pencilIndex].sharedMaterial;
 		}
-		foreach(Transform pencil2 in pencils) {
+		foreach(Transform pencil in pencils) {
 			// Inactive pencils are rotated too; the rotation only changes how each one looks.
-			pencil2.localRotation=Quaternion.Euler(0,0,UnityEngine.Random.Range(0f,360f));
+			pencil.localRotation=Quaternion.Euler(0,0,UnityEngine.Random.Range(0f,360f));
 		}
 	}
 	
@@ -496,6 +495,6 @@ public class MemoryManager : Game {
 	}
 	
 	public override void DidUnpauseGame() {
-		Screen.sleepTimeout=-1;
+		Screen.sleepTimeout=SleepTimeout.NeverSleep;
 	}
 }
