@@ -277,12 +277,11 @@ public class LabyrinthManager : Game {
         
         this.gameTime += Time.deltaTime;
         
-        // This variable holds whole minutes despite its name. For example, 75.4 s gives 1 and 15,
-        // shown as "01:15".
-        int totalSeconds = Mathf.FloorToInt(this.gameTime / 60.0f);
-        int seconds = Mathf.FloorToInt(this.gameTime - (totalSeconds * 60.0f));
+        // Whole minutes and seconds. For example, 75.4 s gives 1 and 15, shown as "01:15".
+        int minutes = Mathf.FloorToInt(this.gameTime / 60.0f);
+        int seconds = Mathf.FloorToInt(this.gameTime - (minutes * 60.0f));
         
-        this.bottomPanel.SetTime(totalSeconds.ToString("D2") + ":" + seconds.ToString("D2"));
+        this.bottomPanel.SetTime(minutes.ToString("D2") + ":" + seconds.ToString("D2"));
     }
     
     public void BallDidFallInFailzone() {

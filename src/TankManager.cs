@@ -679,8 +679,8 @@ public class TankManager : Game
       bottomPanel.SetScore(gameScore.ToString("D4"));
       // The respawn text is placed at the centre of the main camera's view, half a unit in front
       // of it.
-      Vector3 hitPoint = mainCamera.ViewportToWorldPoint (new Vector3(0.5f, 0.5f, 0.5f));
-      GUICameraManager.instance.InstantiateTextOverlay(hitPoint, Localization.Localize("TANK_RESPAWN_" + Random.Range(0, 2)), -100);
+      Vector3 position = mainCamera.ViewportToWorldPoint (new Vector3(0.5f, 0.5f, 0.5f));
+      GUICameraManager.instance.InstantiateTextOverlay(position, Localization.Localize("TANK_RESPAWN_" + Random.Range(0, 2)), -100);
     }
   }
   
@@ -817,23 +817,23 @@ public class TankManager : Game
   private void UpdateSettingsInstructions()
   {
     // Only the mobile instruction text is chosen here, to match the joystick and fire button.
-    string finalPath = "MOBILE";
+    string platformString = "MOBILE";
     if (gameEndlessMode)
     {
-      settingsInstructionsText.Text = Localization.Localize("TANK_INSTRUCTIONS_ENDLESS_" + finalPath);
+      settingsInstructionsText.Text = Localization.Localize("TANK_INSTRUCTIONS_ENDLESS_" + platformString);
     }
     else
     {
       switch (gameMode)
       {
         case 0 : /* Easy */
-          settingsInstructionsText.Text = Localization.Localize("TANK_INSTRUCTIONS_EASY_" + finalPath);
+          settingsInstructionsText.Text = Localization.Localize("TANK_INSTRUCTIONS_EASY_" + platformString);
           break;
         case 1 : /* Normal */
-          settingsInstructionsText.Text = Localization.Localize("TANK_INSTRUCTIONS_NORMAL_" + finalPath);
+          settingsInstructionsText.Text = Localization.Localize("TANK_INSTRUCTIONS_NORMAL_" + platformString);
           break;
         default : /* Hard */
-          settingsInstructionsText.Text = Localization.Localize("TANK_INSTRUCTIONS_HARD_" + finalPath);
+          settingsInstructionsText.Text = Localization.Localize("TANK_INSTRUCTIONS_HARD_" + platformString);
           break;
       }
     }
