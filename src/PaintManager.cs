@@ -226,7 +226,7 @@ public class PaintManager : Game
         if (Input.touches.Length != 0)
         {
             RaycastHit hitInfo;
-            Ray clickRay = mainCamera.ScreenPointToRay((Vector3)(Input.touches[0]).position);
+            Ray clickRay = mainCamera.ScreenPointToRay(Input.touches[0].position);
             if (boardCollider.Raycast(clickRay, out hitInfo, 10f))
             {
                 // drawMaterial.mainTexture is null exactly while no tool is held, so this check
